@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lanletec.DataSource.MusicData
+{
+    public class ChannelDataCollection : IChannelDataCollection, IMusicContainer, IDisposable
+    {
+        IList<IChannelData> m_plist;
+
+        readonly Dictionary<int, IChannelData> m_dataList = new Dictionary<int, IChannelData>();
+
+        unsafe void* m_hEvent;
+
+        unsafe _RTL_CRITICAL_SECTION* m_pCritical;
+
+
+        #region Implementation of IMusicContainer
+        #region IChannelDataCollection Members
+        ChannelDataState m_State = ChannelDataState.PROCESSING;
+
+        public unsafe ChannelDataState State
+        {
+            get
+            {
+                NativeMethods.EnterCriticalSection(m_pCritical);
+                NativeMethods.LeaveCriticalSection(m_pCritical);
+                return m_State;
+            }
+        }
+
+
+        public void AddItem(int index, IChannelData item)
+        {
+            m_dataList.Add(index, item);
+            m_plist.Add(item);
+        }
+
+        public void AddItem(IChannelData item)
+        {
+            m_plist.Add(item);
+        }
+
+        public virtual IChannelData this[int index]
+        {
+            get
+            {
+                IChannelData pChannelData = null;
+                m_dataList.TryGetValue(index, out pChannelData);
+                return pChannelData;
+            }
+        }
+
+        public virtual void AddMusicData(IMusicData item)
+        {
+            foreach (ChannelData pChanelData in m_plist)
+            {
+                ulong mccbit;
+                uint len;
+                ulong MccBit = pChanelData.ChannelBit;
+                mccbit = (uint)(MccBit & 0xffffffff);
+                len = (uint)((MccBit >> 32 & 0xffffffff));
+
+                if (0 == len)
+                {
+                    continue;
+                }
+
+                mccbit = (UInt64)len;
+                if (mccbit == (((MusicData)item).ChannelDataBit.mccBit & mccbit))
+                {
+                    pChanelData.AddMusicData(item);
+                }
+            }
+
+        }
+
+        public virtual void RemoveMusicData(IMusicData item)
+        {
+            foreach (ChannelData pChanelData in m_plist)
+            {
+                pChanelData.RemoveMusicData(item);
+            }
+
+        }
+
+        public unsafe void Wait()
+        {
+            NativeMethods.WaitForSingleObject(m_hEvent, uint.MaxValue);
+        }
+        public unsafe void Signed()
+        {
+            NativeMethods.EnterCriticalSection(m_pCritical);
+            NativeMethods.SetEvent(m_hEvent);
+            m_State = ChannelDataState.AFTER_PROCESSING;
+            NativeMethods.LeaveCriticalSection(m_pCritical);
+        }
+        public unsafe void UnSigned()
+        {
+            NativeMethods.EnterCriticalSection(m_pCritical);
+            NativeMethods.ResetEvent(m_hEvent);
+            m_State = ChannelDataState.PROCESSING;
+            NativeMethods.LeaveCriticalSection(m_pCritical);
+        }
+        public bool Exist(int index)
+        {
+            bool bTact;
+
+            IChannelData pChannelData = null;
+
+            m_dataList.TryGetValue(index, out pChannelData);
+
+            bTact = (null != pChannelData) ? true : false;
+
+            return bTact;
+        }
+        #endregion
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                cleanUp();
+            }
+            else
+            {
+                cleanUp();
+            }
+        }
+
+        unsafe void cleanUp()
+        {
+            foreach (IChannelData pChanelData in m_plist)
+            {
+                if (pChanelData is IDisposable)
+                {
+                    ((IDisposable)pChanelData).Dispose();
+                }
+            }
+
+            if (m_plist is IDisposable)
+            {
+                ((IDisposable)m_plist).Dispose();
+            }
+
+            if (m_hEvent != null)
+            {
+                NativeMethods.CloseHandle(m_hEvent);
+            }
+            m_hEvent = null;
+
+            if (m_pCritical != null)
+            {
+                NativeMethods.DeleteCriticalSection(m_pCritical);
+                NativeMethods.delete(m_pCritical);
+                m_pCritical = null;
+            }
+
+        }
+        public sealed override void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+    }//public class ChannelDataCollection : ChannelCollection
+}

@@ -1,0 +1,285 @@
+using System;
+using StringUtilities;
+using std;
+using System.Collections.Generic;
+
+namespace Lanletec.DataSource.MusicData
+{
+    //*****************************************************************************************
+    // 类  名 : DataManager
+    // 功  能 : CDB Data manager
+    // 参数1 : 无
+    // 返 回 值 : 无
+    //*****************************************************************************************
+    sealed partial class DataManager : IVepUpdate, IDisposable
+    {
+        #region member attribute
+        
+        readonly ChannelDataCollection m_AllChannel;
+
+        readonly Dictionary<int, IMusicDataCollection> m_dicMusic;
+
+        readonly MusicDataCollection m_AllMusic;
+
+        readonly MusicMonitor m_MusicMonitor;
+
+        readonly Dictionary<String, IMusicData> m_CallBackMusicDic = new Dictionary<string, IMusicData>();
+
+        #endregion
+
+        #region Destructor
+        protected void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    cleanUp();
+
+                }
+                finally
+                {
+                    try
+                    {
+                        m_MusicMonitor.Dispose();
+                    }
+                    finally
+                    {
+                        try
+                        {
+                            m_AllMusic.Dispose();
+                        }
+                        finally
+                        {
+                            m_AllChannel.Dispose();
+                        }
+                    }
+                }
+            }
+            else
+            {
+                cleanUpfinal();
+            }
+        }
+
+        void cleanUp()
+        {
+        }
+        void cleanUpfinal()
+        {
+            foreach (IMusicData pItem in m_AllMusic)
+            {
+
+                if (pItem is IDisposable)
+                {
+                    ((IDisposable)pItem).Dispose();
+                }
+            }
+
+            foreach (IMusicDataCollection pTempList in m_dicMusic.Values)
+            {
+                if (pTempList is IDisposable)
+                {
+                    ((IDisposable)pTempList).Dispose();
+                }
+            }
+        }
+
+
+        #endregion
+        #region Attribute
+        public ChannelDataCollection ChannelSet
+        {
+            get
+            {
+                return m_AllChannel;
+            }
+        }
+        public MusicMonitor MusicDataMonitor
+        {
+            get
+            {
+                return m_MusicMonitor;
+            }
+        }
+        public MusicDataCollection MusicDataSet
+        {
+            get
+            {
+                return m_AllMusic;
+            }
+        }
+        #endregion //Attribute
+
+        #region Implement IVepUpdate
+
+        #region Implementation of IMusicAction
+        public void AddMusicData(int key, IMusicData music)
+        {
+
+        }
+
+        public void RemoveMusicData(IMusicData music)
+        {
+
+        }
+        public IMusicDataCollection LoadMusicCollection(int key)
+        {
+            return null;
+        }
+        #endregion //Implementation of IMusicAction
+
+        #endregion //Implement IVepUpdate
+
+        #region IInternalNotifyCDB
+
+        unsafe public int OnChangeContentCreateUpdate(char* contentID, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            CreateMusicData(contentID, sizeProps, pPropertyList);
+            bool relateChannel = CreateMusicDataFromChannelDataCollection(contentID, sizeProps, pPropertyList);
+            UpdateMusicNumInChannel(); 
+            return (relateChannel == true ? 0 : 1);
+        }
+
+        unsafe public int OnChangeContentDeleteUpdate(char* contentID)
+        {
+            RemoveMusicDataByContentID(contentID);
+            bool relateChannel = RemoveMusicDataFromChannelDataCollection(contentID);
+            UpdateMusicNumInChannel();
+            return (relateChannel == true ? 0 : 1);
+        }
+
+        unsafe public int OnChangeContentUpdate(char* contentID, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            UpdateMusicDataByContentID(contentID, sizeProps, pPropertyList);
+            bool relateChannel = UpdateMusicDataFromChannelDataCollection(contentID, sizeProps, pPropertyList);
+            UpdateMusicNumInChannel();
+            return (relateChannel == true ? 0 : 1);
+        }
+
+        #endregion
+
+        #region Private Implementation
+        unsafe bool CheckItemExist(char* contentID, int* index)
+        {
+            bool bIsInList = false;
+
+            string strItem = new string(contentID);
+
+
+            int count = m_AllMusic.Count;
+            for (int i = 0; i < count; ++i)
+            {
+                if (string.Compare(strItem, ((MusicData)m_AllMusic[i]).ContentID) == 0)
+                {
+                    bIsInList = true;
+                    *index = (i);
+                    break;
+                }
+            }
+
+            return bIsInList;
+        }
+
+        unsafe bool RemoveMusicDataFromChannelDataCollection(char* contentID)
+        {
+            bool funcTRC = false;
+
+            foreach (IChannelData ch in m_AllChannel)
+            {
+                int sizeData = ((ChannelData)ch).Musics.Count;
+                string strinput = new string(contentID);
+
+                for (int i = 0; i < sizeData; )
+                {
+                    if (string.Compare(strinput, ((MusicData)((ChannelData)ch).Musics[i]).ContentID) == 0)
+                    {
+                        ((ChannelData)ch).RemoveMusicData(((MusicData)((ChannelData)ch).Musics[i]));
+                        funcTRC = true;
+                        sizeData = ((ChannelData)ch).Musics.Count;
+                    }
+                    else
+                        ++i;
+                }
+            }
+            if (m_CallBackMusicDic.ContainsKey(new string(contentID)))
+            {
+                m_CallBackMusicDic.Remove(new string(contentID));
+            }
+            return funcTRC;
+        }
+
+        bool AddMusicItemToChannelDataCollection(MusicData item, System.UInt16 channelTye, System.UInt64 ChannelChangeID)
+        {
+            bool funcTRC = false;
+
+            for (uint i = 0; i < 32; ++i)
+            {
+                ulong result;
+                int pos;
+
+                if (0 == channelTye)
+                {
+                    result = (ulong)(1 << (int)i);
+                }
+                else
+                {
+                    result = (ulong)(1 << (31 - (int)i));
+                }
+
+                if (0 == channelTye)
+                {
+                    result &= 0xFFFFFFFF;
+                }
+                else
+                {
+                    result = result << 32;
+                }
+
+                if ((result & ChannelChangeID) != 0)
+                {
+                    pos = (int)Math.Log(result, 2.0);
+
+                    if (m_AllChannel.Exist(pos))
+                    {
+                        IChannelData pChannelData = m_AllChannel[pos];
+
+                        if (null != pChannelData)
+                        {
+                            ((ChannelData)pChannelData).AddMusicData((IMusicData)item);
+                            funcTRC = true;
+                        }
+                    }
+                }
+            }
+
+            return funcTRC;
+        }
+
+        unsafe string ConvertValue(char** bstr)
+        {
+            if (*bstr != null && NativeMethods.SysStringLen(*bstr) > 0)
+            {
+                return new string(*bstr);
+            }
+            return "";
+        }
+
+        void DebugShowData()
+        {
+
+        }
+        #endregion //Private Implementation
+
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        #endregion
+    }//class DataAccess : IVepUpdate, IInternalNotifyCDB
+
+}

@@ -1,0 +1,8 @@
+namespace Lanletec.MusicAccessFacade
+{
+    unsafe class GlobalObjects
+    {
+        public static ErrorNotifyHandler g_MusicHandler = null;
+        public static ErrorEventArgs g_MusicParam = null;
+    }
+}

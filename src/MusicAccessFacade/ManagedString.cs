@@ -1,0 +1,36 @@
+using System;
+
+namespace Lanletec.MusicAccessFacade
+{
+	/// <summary>
+	/// Summary description for ManagedString.
+	/// </summary>
+	partial class ManagedString : IDisposable
+	{
+		unsafe public ManagedString( string str)
+		{
+			m_str = str;
+			m_pTStr = null;
+		}
+
+		protected virtual void Dispose(bool e)
+		{
+			if(e)
+			{
+				Release();	
+			}
+		}
+
+		public void Dispose()
+		{
+			// Take yourself off the Finalization queue 
+			// to prevent finalization code for this object
+			// from executing a second time.
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		private string m_str;
+		unsafe private char* m_pTStr;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Lanletec.MusicAccessFacade
+{
+	/// <summary>
+	/// Summary description for IHelperFacade.
+	/// </summary>
+	public interface IHelperFacade
+	{
+		void GetDataFromSamurai(IHelperSamurai Samurai);
+	}
+}
