@@ -6,6 +6,14 @@ namespace Lanletec.DataSource.MusicData
 {
     internal class ChannelData : MusicProperty, IChannelData, ICollectionChangeEvent
     {
+        public ChannelData()
+        {
+            MusicDataCollection pMusics = new MusicDataCollection();
+            pMusics.RegistEvent(this);
+            m_pMusics = pMusics;
+            Type = CategoryType.CHANNEL;
+        }
+
         #region Attribute
 
         uint m_ChannelId;

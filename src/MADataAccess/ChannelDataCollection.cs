@@ -13,6 +13,18 @@ namespace Lanletec.DataSource.MusicData
 
         unsafe _RTL_CRITICAL_SECTION* m_pCritical;
 
+        public unsafe ChannelDataCollection()
+        {
+            m_plist = new List<IChannelData>();
+            m_hEvent = NativeMethods.CreateEventW(null, 1, 0, null);
+            m_pCritical = (_RTL_CRITICAL_SECTION*)NativeMethods.@new(sizeof(_RTL_CRITICAL_SECTION));
+            NativeMethods.InitializeCriticalSection(m_pCritical);
+        }
+
+        public override IEnumerator<IChannelData> GetEnumerator()
+        {
+            return m_plist.GetEnumerator();
+        }
 
         #region Implementation of IMusicContainer
         #region IChannelDataCollection Members

@@ -27,6 +27,17 @@ namespace Lanletec.DataSource.MusicData
 
         #endregion
 
+        #region Default construction
+        public DataManager()
+        {
+            m_AllChannel = new ChannelDataCollection();
+            m_dicMusic = new Dictionary<int, IMusicDataCollection>();
+            m_AllMusic = new MusicDataCollection();
+            m_MusicMonitor = new MusicMonitor();
+            m_MusicMonitor.Register(m_AllChannel);
+        }
+        #endregion
+
         #region Destructor
         protected void Dispose(bool disposing)
         {
@@ -179,6 +190,114 @@ namespace Lanletec.DataSource.MusicData
             }
 
             return bIsInList;
+        }
+
+        unsafe void CreateMusicData(char* contentID, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            int index;
+            if (CheckItemExist(contentID, &index))
+            {
+                return;
+            }
+            MusicData item = new MusicData();
+            item.ContentID = new string(contentID);
+            SetMusicProperties(item, sizeProps, pPropertyList);
+            m_AllMusic.AddItem(item);
+            m_CallBackMusicDic[item.ContentID] = item;
+        }
+
+        unsafe void UpdateMusicDataByContentID(char* contentID, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            int index;
+            if (CheckItemExist(contentID, &index))
+            {
+                SetMusicProperties((MusicData)m_AllMusic[index], sizeProps, pPropertyList);
+            }
+        }
+
+        unsafe void RemoveMusicDataByContentID(char* contentID)
+        {
+            int index;
+            if (CheckItemExist(contentID, &index))
+            {
+                IMusicData item = m_AllMusic[index];
+                m_AllMusic.RemoveAt(index);
+                m_MusicMonitor.NotifyMusicRemove(item);
+            }
+        }
+
+        unsafe void SetMusicProperties(MusicData item, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            for (int i = 0; i < sizeProps; ++i)
+            {
+                string value = ConvertValue(&pPropertyList[i].value);
+                switch (pPropertyList[i].propId)
+                {
+                    case CDB_PROPID.TITLE:
+                        item.MusicName = value;
+                        break;
+                    case CDB_PROPID.ARTIST:
+                        item.Artist = value;
+                        break;
+                    case CDB_PROPID.ALBUM:
+                        item.Album = value;
+                        break;
+                    case CDB_PROPID.FILENAME:
+                        item.Filename = value;
+                        break;
+                    case CDB_PROPID.TRACKNUM:
+                        item.TrackNum = int.Parse(value);
+                        break;
+                    case CDB_PROPID.DURATION:
+                        item.Duration = double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    case CDB_PROPID.PROTECTED:
+                        item.Protected = ("1" == value);
+                        break;
+                    case CDB_PROPID.CODEC:
+                        item.CodecAudioType = (AudioCodecType)int.Parse(value);
+                        break;
+                }
+            }
+        }
+
+        // the music joins the channels that its channel type and channel bits name
+        unsafe bool CreateMusicDataFromChannelDataCollection(char* contentID, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            IMusicData item;
+            if (!m_CallBackMusicDic.TryGetValue(new string(contentID), out item))
+            {
+                return false;
+            }
+            ushort channelType = 0;
+            ulong channelBits = 0;
+            for (int i = 0; i < sizeProps; ++i)
+            {
+                if (CDB_PROPID.CHANNEL_TYPE == pPropertyList[i].propId)
+                    channelType = ushort.Parse(ConvertValue(&pPropertyList[i].value));
+                else if (CDB_PROPID.CHANNEL_BITS == pPropertyList[i].propId)
+                    channelBits = ulong.Parse(ConvertValue(&pPropertyList[i].value));
+            }
+            return AddMusicItemToChannelDataCollection((MusicData)item, channelType, channelBits);
+        }
+
+        // the music leaves every channel, then joins those that its properties name now
+        unsafe bool UpdateMusicDataFromChannelDataCollection(char* contentID, int sizeProps, tagCDB_PROPERTY* pPropertyList)
+        {
+            IMusicData item;
+            if (m_CallBackMusicDic.TryGetValue(new string(contentID), out item))
+            {
+                m_AllChannel.RemoveMusicData(item);
+            }
+            return CreateMusicDataFromChannelDataCollection(contentID, sizeProps, pPropertyList);
+        }
+
+        void UpdateMusicNumInChannel()
+        {
+            foreach (IChannelData ch in m_AllChannel)
+            {
+                ((ChannelData)ch).HasMusic = (ch.Musics.Count > 0);
+            }
         }
 
         unsafe bool RemoveMusicDataFromChannelDataCollection(char* contentID)

@@ -8,6 +8,13 @@ namespace Lanletec.DataSource.MusicData
 
         unsafe _RTL_CRITICAL_SECTION* m_pCritical;
 
+        public unsafe MusicDataCollection()
+        {
+            m_hEvent = NativeMethods.CreateEventW(null, 1, 0, null);
+            m_pCritical = (_RTL_CRITICAL_SECTION*)NativeMethods.@new(sizeof(_RTL_CRITICAL_SECTION));
+            NativeMethods.InitializeCriticalSection(m_pCritical);
+        }
+
         #region Destructor
         protected virtual void Dispose(bool disposing)
         {

@@ -35,6 +35,13 @@ namespace StringUtilities
             m_vec_hglobal = std.vector.InternalAlloc();
             m_vec_bstr = vector.InternalAlloc();
         }
+        protected unsafe void InternalCleanUp()
+        {
+            NativeMethods.delete(m_vec_hglobal);
+            NativeMethods.delete(m_vec_bstr);
+            m_vec_hglobal = null;
+            m_vec_bstr = null;
+        }
         #endregion
         protected virtual void Dispose(bool disposing)
         {

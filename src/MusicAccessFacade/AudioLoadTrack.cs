@@ -6,6 +6,11 @@ namespace Lanletec.MusicAccessFacade
 	public class CAudioLoadTrack: IAudioLoadTrack, IDisposable
 	{
 		private readonly AudioLoadHandler m_LoadEvent=new AudioLoadHandler();
+		public CAudioLoadTrack()
+		{
+			LoadEvent.OnLoadStart+=new AudioLoadStartHandler(LoadEvent_OnLoadStart);
+		}
+
 		public virtual   AudioLoadHandler LoadEvent
 		{
 			get{return m_LoadEvent;}

@@ -55,6 +55,39 @@ namespace Lanletec.MusicAccessFacade
 			GC.SuppressFinalize(this);
 		}
 
-		private unsafe CDBAccessor* m_pDBAccessor;
+		public void GetDataFromSamurai(IHelperSamurai Samurai)
+		{
+			if(null == m_pDBAccessor)
+			{
+				m_pDBAccessor = new CDBAccessor();
+			}
+			int hr = m_pDBAccessor.Connect();
+			if(hr >= 0)
+			{
+				if(Samurai.SamuraiCheckType == SamuraiCheck.CheckOnLine)
+				{
+					Samurai.State = m_pDBAccessor.IsOnline() ? samurai_state.FINISH : samurai_state.FAILED;
+					return;
+				}
+				Samurai.State = samurai_state.WAIT;
+				IVcmXmlContentItem pItem;
+				hr = m_pDBAccessor.GetItem(Samurai.FilePath, out pItem);
+				if(hr >= 0)
+				{
+					Samurai.Item = new SamuraiItem(pItem, Samurai.FilePath);
+					Samurai.State = samurai_state.FINISH;
+					return;
+				}
+			}
+			Samurai.State = samurai_state.FAILED;
+			GlobalObjects.RaiseError(this, hr);
+		}
+
+		private void Release()
+		{
+			m_pDBAccessor = null;
+		}
+
+		private CDBAccessor m_pDBAccessor;
 	}
 }

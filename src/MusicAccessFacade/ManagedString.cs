@@ -30,6 +30,12 @@ namespace Lanletec.MusicAccessFacade
 			GC.SuppressFinalize(this);
 		}
 
+		unsafe private void Release()
+		{
+			NativeMethods.delete(m_pTStr);
+			m_pTStr = null;
+		}
+
 		private string m_str;
 		unsafe private char* m_pTStr;
 	}

@@ -14,8 +14,40 @@ namespace Lanletec.MusicAccessFacade
             }
         }        
 
-        private IVcmXmlContentItem* m_pPtrItem;
-        private Helper.System.Locker.CLocker* m_pLocker;
+        public SamuraiItem(IVcmXmlContentItem pItem, string filename)
+        {
+            m_pPtrItem = pItem;
+            m_Filename = filename;
+            m_pLocker = new Helper.System.Locker.CLocker();
+        }
+
+        // UNIQUE: the first match's text; MULTIPLE: every match's text joined by Param; no match: ""
+        public virtual string ObtainProperty(string xPath, string Param, FLAG_PROPERTY_PATH lPropertyFlags)
+        {
+            m_pLocker.Lock();
+            try
+            {
+                string[] values = m_pPtrItem.SelectValues(xPath);
+                if (values.Length == 0)
+                {
+                    return "";
+                }
+                return (lPropertyFlags == FLAG_PROPERTY_PATH.UNIQUE) ? values[0] : string.Join(Param, values);
+            }
+            finally
+            {
+                m_pLocker.Unlock();
+            }
+        }
+
+        public void ReleaseLink()
+        {
+            m_pPtrItem = null;
+            m_pLocker = null;
+        }
+
+        private IVcmXmlContentItem m_pPtrItem;
+        private Helper.System.Locker.CLocker m_pLocker;
         private string m_Filename;
         private int m_MemorySize;
         private int m_HerderSize;
