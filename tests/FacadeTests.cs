@@ -216,20 +216,21 @@ namespace MusicAccessFacade.Tests
             IChannelDataCollection channels = Facade.LoadChannelCollection(false, new CAudioLoadTrack(), Mask);
             IChannelData talk = Channel(channels, "Talk"), jazz = Channel(channels, "Jazz");
 
-            m_Database.CreateContent("c4", Music("Song D", "Dan", "Live", "d.mp3", 0, 4));
-            IMusicData song = Assert.Single(talk.Musics);
-            Assert.True(talk.HasMusic);
+            m_Database.CreateContent("c4", Music("Song D", "Dan", "Live", "d.mp3", 0, 2));
+            IMusicData song = jazz.Musics.Single(m => m.MusicName == "Song D");
+            Assert.False(talk.HasMusic);
 
             List<string> changed = new List<string>();
             song.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-            m_Database.UpdateContent("c4", new Dictionary<CDB_PROPID, string> { { CDB_PROPID.TITLE, "Song D2" }, { CDB_PROPID.FILENAME, "d2.mp3" }, { CDB_PROPID.CHANNEL_BITS, "2" } });
+            m_Database.UpdateContent("c4", new Dictionary<CDB_PROPID, string> { { CDB_PROPID.TITLE, "Song D2" }, { CDB_PROPID.FILENAME, "d2.mp3" }, { CDB_PROPID.CHANNEL_BITS, "4" } });
             Assert.Equal(new[] { "MusicName", "Filename" }, changed);
-            Assert.Empty(talk.Musics);
-            Assert.False(talk.HasMusic);
-            Assert.Contains(song, jazz.Musics);
+            Assert.DoesNotContain(song, jazz.Musics);
+            Assert.Same(song, Assert.Single(talk.Musics));
+            Assert.True(talk.HasMusic);
 
             m_Database.DeleteContent("c4");
-            Assert.DoesNotContain(song, jazz.Musics);
+            Assert.Empty(talk.Musics);
+            Assert.False(talk.HasMusic);
             Assert.DoesNotContain("Song D2", Query());
 
             IChannelData pop = Channel(channels, "Pop");
