@@ -74,10 +74,7 @@ public unsafe class VepContentDB
     public void CreateContent(string contentID, Dictionary<CDB_PROPID, string> properties)
     {
         m_Contents[contentID] = new Dictionary<CDB_PROPID, string>(properties);
-        foreach (IVepContentSink pSink in m_Sinks.ToArray())
-        {
-            Send(pSink, contentID, Change.Created);
-        }
+        Notify(contentID, Change.Created);
     }
 
     public void UpdateContent(string contentID, Dictionary<CDB_PROPID, string> properties)
@@ -86,19 +83,13 @@ public unsafe class VepContentDB
         {
             m_Contents[contentID][property.Key] = property.Value;
         }
-        foreach (IVepContentSink pSink in m_Sinks.ToArray())
-        {
-            Send(pSink, contentID, Change.Updated);
-        }
+        Notify(contentID, Change.Updated);
     }
 
     public void DeleteContent(string contentID)
     {
         m_Contents.Remove(contentID);
-        foreach (IVepContentSink pSink in m_Sinks.ToArray())
-        {
-            Send(pSink, contentID, Change.Deleted);
-        }
+        Notify(contentID, Change.Deleted);
     }
     #endregion
 
@@ -153,6 +144,14 @@ public unsafe class VepContentDB
         Created,
         Updated,
         Deleted
+    }
+
+    void Notify(string contentID, Change change)
+    {
+        foreach (IVepContentSink pSink in m_Sinks.ToArray())
+        {
+            Send(pSink, contentID, change);
+        }
     }
 
     // the content as BSTRs in native memory, freed once the sink has it
