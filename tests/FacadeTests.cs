@@ -206,6 +206,9 @@ namespace MusicAccessFacade.Tests
             Assert.Equal((1UL, 2u), (track.Starts.Single().ChannelBit, track.Starts.Single().Total));
             Assert.Equal(new uint[] { 1, 2 }, track.MusicEvents.Select(e => e.ReadedNum));
             Assert.Equal(Names(track.MusicEvents.Select(e => e.Music)), Names(musics));
+            MusicDataCollection copy = (MusicDataCollection)musics.Clone(true);
+            Assert.Equal(Names(musics), Names(copy));
+            Assert.Equal(MusicDataState.AFTER_PROCESSING, copy.State);
         }
         #endregion
 
@@ -222,8 +225,10 @@ namespace MusicAccessFacade.Tests
 
             List<string> changed = new List<string>();
             song.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-            m_Database.UpdateContent("c4", new Dictionary<CDB_PROPID, string> { { CDB_PROPID.TITLE, "Song D2" }, { CDB_PROPID.FILENAME, "d2.mp3" }, { CDB_PROPID.CHANNEL_BITS, "4" } });
+            m_Database.UpdateContent("c4", new Dictionary<CDB_PROPID, string> { { CDB_PROPID.TITLE, "Song D2" }, { CDB_PROPID.FILENAME, "d2.mp3" }, { CDB_PROPID.CHANNEL_BITS, "4" },
+                { CDB_PROPID.TRACKNUM, "" }, { CDB_PROPID.DURATION, "" }, { CDB_PROPID.CODEC, "" }, { CDB_PROPID.CHANNEL_TYPE, "" } });
             Assert.Equal(new[] { "MusicName", "Filename" }, changed);
+            Assert.Equal((0, 0.0, AudioCodecType.UnKnown), (song.TrackNum, song.Duration, song.CodecAudioType));
             Assert.DoesNotContain(song, jazz.Musics);
             Assert.Same(song, Assert.Single(talk.Musics));
             Assert.True(talk.HasMusic);

@@ -246,16 +246,16 @@ namespace Lanletec.DataSource.MusicData
                         item.Filename = value;
                         break;
                     case CDB_PROPID.TRACKNUM:
-                        item.TrackNum = int.Parse(value);
+                        item.TrackNum = ("" == value) ? 0 : int.Parse(value);
                         break;
                     case CDB_PROPID.DURATION:
-                        item.Duration = double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                        item.Duration = ("" == value) ? 0 : double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case CDB_PROPID.PROTECTED:
                         item.Protected = ("1" == value);
                         break;
                     case CDB_PROPID.CODEC:
-                        item.CodecAudioType = (AudioCodecType)int.Parse(value);
+                        item.CodecAudioType = ("" == value) ? AudioCodecType.UnKnown : (AudioCodecType)int.Parse(value);
                         break;
                 }
             }
@@ -274,9 +274,9 @@ namespace Lanletec.DataSource.MusicData
             for (int i = 0; i < sizeProps; ++i)
             {
                 if (CDB_PROPID.CHANNEL_TYPE == pPropertyList[i].propId)
-                    channelType = ushort.Parse(ConvertValue(&pPropertyList[i].value));
+                    ushort.TryParse(ConvertValue(&pPropertyList[i].value), out channelType);
                 else if (CDB_PROPID.CHANNEL_BITS == pPropertyList[i].propId)
-                    channelBits = ulong.Parse(ConvertValue(&pPropertyList[i].value));
+                    ulong.TryParse(ConvertValue(&pPropertyList[i].value), out channelBits);
             }
             return AddMusicItemToChannelDataCollection((MusicData)item, channelType, channelBits);
         }

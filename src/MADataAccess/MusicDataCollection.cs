@@ -31,11 +31,19 @@ namespace Lanletec.DataSource.MusicData
 
 
         #region Clone
-        public override IMusicDataCollection Clone(bool IsDept)
+        public unsafe override IMusicDataCollection Clone(bool IsDept)
         {
             if (IsDept == true)
             {
-                return new MusicDataCollection();
+                MusicDataCollection clone = new MusicDataCollection();
+                NativeMethods.EnterCriticalSection(m_pCritical);
+                clone.AddRange(this);
+                if (MusicDataState.AFTER_PROCESSING == m_State)
+                {
+                    clone.Signed();
+                }
+                NativeMethods.LeaveCriticalSection(m_pCritical);
+                return clone;
             }
             return this;
         }
