@@ -64,11 +64,11 @@ namespace Lanletec.DataSource.MusicData
 
         public virtual void AddMusicData(IMusicData item)
         {
-            foreach (ChannelData pChanelData in m_plist)
+            foreach (ChannelData pChannelData in m_plist)
             {
                 ulong mccbit;
                 uint len;
-                ulong MccBit = pChanelData.ChannelBit;
+                ulong MccBit = pChannelData.ChannelBit;
                 mccbit = (uint)(MccBit & 0xffffffff);
                 len = (uint)((MccBit >> 32 & 0xffffffff));
 
@@ -80,7 +80,7 @@ namespace Lanletec.DataSource.MusicData
                 mccbit = (UInt64)len;
                 if (mccbit == (((MusicData)item).ChannelDataBit.mccBit & mccbit))
                 {
-                    pChanelData.AddMusicData(item);
+                    pChannelData.AddMusicData(item);
                 }
             }
 
@@ -88,9 +88,9 @@ namespace Lanletec.DataSource.MusicData
 
         public virtual void RemoveMusicData(IMusicData item)
         {
-            foreach (ChannelData pChanelData in m_plist)
+            foreach (ChannelData pChannelData in m_plist)
             {
-                pChanelData.RemoveMusicData(item);
+                pChannelData.RemoveMusicData(item);
             }
 
         }
@@ -141,11 +141,11 @@ namespace Lanletec.DataSource.MusicData
 
         unsafe void cleanUp()
         {
-            foreach (IChannelData pChanelData in m_plist)
+            foreach (IChannelData pChannelData in m_plist)
             {
-                if (pChanelData is IDisposable)
+                if (pChannelData is IDisposable)
                 {
-                    ((IDisposable)pChanelData).Dispose();
+                    ((IDisposable)pChannelData).Dispose();
                 }
             }
 

@@ -302,7 +302,7 @@ namespace Lanletec.DataSource.MusicData
 
         unsafe bool RemoveMusicDataFromChannelDataCollection(char* contentID)
         {
-            bool funcTRC = false;
+            bool relateChannel = false;
 
             foreach (IChannelData ch in m_AllChannel)
             {
@@ -314,7 +314,7 @@ namespace Lanletec.DataSource.MusicData
                     if (string.Compare(strinput, ((MusicData)((ChannelData)ch).Musics[i]).ContentID) == 0)
                     {
                         ((ChannelData)ch).RemoveMusicData(((MusicData)((ChannelData)ch).Musics[i]));
-                        funcTRC = true;
+                        relateChannel = true;
                         sizeData = ((ChannelData)ch).Musics.Count;
                     }
                     else
@@ -325,19 +325,19 @@ namespace Lanletec.DataSource.MusicData
             {
                 m_CallBackMusicDic.Remove(new string(contentID));
             }
-            return funcTRC;
+            return relateChannel;
         }
 
-        bool AddMusicItemToChannelDataCollection(MusicData item, System.UInt16 channelTye, System.UInt64 ChannelChangeID)
+        bool AddMusicItemToChannelDataCollection(MusicData item, System.UInt16 channelType, System.UInt64 channelBits)
         {
-            bool funcTRC = false;
+            bool relateChannel = false;
 
             for (uint i = 0; i < 32; ++i)
             {
                 ulong result;
                 int pos;
 
-                if (0 == channelTye)
+                if (0 == channelType)
                 {
                     result = (ulong)(1 << (int)i);
                 }
@@ -346,7 +346,7 @@ namespace Lanletec.DataSource.MusicData
                     result = (ulong)(1 << (31 - (int)i));
                 }
 
-                if (0 == channelTye)
+                if (0 == channelType)
                 {
                     result &= 0xFFFFFFFF;
                 }
@@ -355,7 +355,7 @@ namespace Lanletec.DataSource.MusicData
                     result = result << 32;
                 }
 
-                if ((result & ChannelChangeID) != 0)
+                if ((result & channelBits) != 0)
                 {
                     pos = (int)Math.Log(result, 2.0);
 
@@ -366,13 +366,13 @@ namespace Lanletec.DataSource.MusicData
                         if (null != pChannelData)
                         {
                             ((ChannelData)pChannelData).AddMusicData((IMusicData)item);
-                            funcTRC = true;
+                            relateChannel = true;
                         }
                     }
                 }
             }
 
-            return funcTRC;
+            return relateChannel;
         }
 
         unsafe string ConvertValue(char** bstr)

@@ -31,9 +31,9 @@ namespace Lanletec.DataSource.MusicData
 
 
         #region Clone
-        public unsafe override IMusicDataCollection Clone(bool IsDept)
+        public unsafe override IMusicDataCollection Clone(bool isDeep)
         {
-            if (IsDept == true)
+            if (isDeep == true)
             {
                 MusicDataCollection clone = new MusicDataCollection();
                 NativeMethods.EnterCriticalSection(m_pCritical);

@@ -92,9 +92,9 @@ namespace Lanletec.MusicAccessFacade
 			}
 		}
 
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
-			if(e)
+			if(disposing)
 			{
 				try
 				{

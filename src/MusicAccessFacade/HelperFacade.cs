@@ -34,9 +34,9 @@ namespace Lanletec.MusicAccessFacade
 			m_pDBAccessor = null;
 		}
 		
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
-			if(e)
+			if(disposing)
 			{
 				Release();
 			}

@@ -13,9 +13,9 @@ namespace Lanletec.MusicAccessFacade
 			m_pTStr = null;
 		}
 
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
-			if(e)
+			if(disposing)
 			{
 				Release();	
 			}

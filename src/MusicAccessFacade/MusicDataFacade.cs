@@ -208,7 +208,7 @@ namespace Lanletec.MusicAccessFacade
             {
                 CVepProxy pProxy;
                 pProxy = m_pProxy;
-                Module1.ama(pProxy);
+                Module1.Destruct(pProxy);
                 Module1.delete(pProxy);
                 m_pProxy = null;
 
@@ -244,9 +244,9 @@ namespace Lanletec.MusicAccessFacade
         private IAudioLoadTrack m_pTrack;
         private string m_strLanguage;
 
-        protected void Dispose(bool e)
+        protected void Dispose(bool disposing)
         {
-            if (e)
+            if (disposing)
             {
                 try
                 {

@@ -50,14 +50,14 @@ namespace Lanletec.MusicAccessFacade
         private Helper.System.Locker.CLocker m_pLocker;
         private string m_Filename;
         private int m_MemorySize;
-        private int m_HerderSize;
+        private int m_HeaderSize;
         private int m_FileHeaderSize;
         private int m_FileSize;
         private short m_FileTypeInt16;
 
-        protected virtual void Dispose(bool e)
+        protected virtual void Dispose(bool disposing)
         {
-            if (e)
+            if (disposing)
             {
                 ReleaseLink();
             }

@@ -62,7 +62,7 @@ namespace Lanletec.MusicAccessFacade
 			}
 		}
 
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 

@@ -86,7 +86,7 @@ namespace Lanletec.MusicAccessFacade
 
 		private event ErrorHandler m_OnErrorHandler;
 
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 

@@ -55,7 +55,7 @@ namespace Lanletec.DataSource.MusicData
 		public uint ReadedNum {get{return m_ReadedNum;}}
 		public IMusicData Music {get{return m_MusicData;}}
 
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 		public void Dispose()
@@ -74,7 +74,7 @@ namespace Lanletec.DataSource.MusicData
 		public uint ReadedNum {get{return m_ReadedNum;}}
 		public IChannelData Channel {get{return m_ChannelData;}}
 
-		protected virtual void Dispose(bool e)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 		public void Dispose()

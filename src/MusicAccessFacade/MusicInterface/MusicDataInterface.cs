@@ -63,7 +63,7 @@ namespace Lanletec.DataSource.MusicData
 
 	public abstract class IMusicDataCollection : List<IMusicData>, IDisposable
 	{
-		public abstract IMusicDataCollection Clone(bool IsDept);
+		public abstract IMusicDataCollection Clone(bool isDeep);
 		public abstract void Dispose();
 	}
 

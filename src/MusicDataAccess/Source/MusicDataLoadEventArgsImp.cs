@@ -15,9 +15,9 @@ namespace Lanletec.DataSource.MusicData
 		public uint ReadedNum {set{m_ReadedNum=value;}}
 		public IMusicData Music {set{m_MusicData=value;}}
 
-		protected override void Dispose(bool e)
+		protected override void Dispose(bool disposing)
 		{
-			if(e)
+			if(disposing)
 			{
 				base.Dispose(true);
 				// 释放托管对象。

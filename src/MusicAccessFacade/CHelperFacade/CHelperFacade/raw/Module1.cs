@@ -1,9 +1,9 @@
 /// <summary>
-/// The facade module's functions: the Windows calls of NativeMethods, the proxy's destructor (ama) and its delete.
+/// The facade module's functions: the Windows calls of NativeMethods, the proxy's destructor (Destruct) and delete.
 /// </summary>
 unsafe class Module1 : NativeMethods
 {
-	public static void ama(CVepProxy pProxy)
+	public static void Destruct(CVepProxy pProxy)
 	{
 		pProxy.Unadvise();
 	}
