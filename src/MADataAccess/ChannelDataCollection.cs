@@ -77,7 +77,7 @@ namespace Lanletec.DataSource.MusicData
                     continue;
                 }
 
-                mccbit = (UInt64)len;
+                mccbit = len;
                 if (mccbit == (((MusicData)item).ChannelDataBit.mccBit & mccbit))
                 {
                     pChannelData.AddMusicData(item);
@@ -115,15 +115,11 @@ namespace Lanletec.DataSource.MusicData
         }
         public bool Exist(int index)
         {
-            bool bTact;
-
             IChannelData pChannelData = null;
 
             m_dataList.TryGetValue(index, out pChannelData);
 
-            bTact = (null != pChannelData) ? true : false;
-
-            return bTact;
+            return null != pChannelData;
         }
         #endregion
 

@@ -184,7 +184,7 @@ namespace Lanletec.DataSource.MusicData
                 if (string.Compare(strItem, ((MusicData)m_AllMusic[i]).ContentID) == 0)
                 {
                     bIsInList = true;
-                    *index = (i);
+                    *index = i;
                     break;
                 }
             }
@@ -306,16 +306,16 @@ namespace Lanletec.DataSource.MusicData
 
             foreach (IChannelData ch in m_AllChannel)
             {
-                int sizeData = ((ChannelData)ch).Musics.Count;
+                int sizeData = ch.Musics.Count;
                 string strinput = new string(contentID);
 
                 for (int i = 0; i < sizeData; )
                 {
-                    if (string.Compare(strinput, ((MusicData)((ChannelData)ch).Musics[i]).ContentID) == 0)
+                    if (string.Compare(strinput, ((MusicData)ch.Musics[i]).ContentID) == 0)
                     {
-                        ((ChannelData)ch).RemoveMusicData(((MusicData)((ChannelData)ch).Musics[i]));
+                        ((ChannelData)ch).RemoveMusicData(ch.Musics[i]);
                         relateChannel = true;
-                        sizeData = ((ChannelData)ch).Musics.Count;
+                        sizeData = ch.Musics.Count;
                     }
                     else
                         ++i;
@@ -365,7 +365,7 @@ namespace Lanletec.DataSource.MusicData
 
                         if (null != pChannelData)
                         {
-                            ((ChannelData)pChannelData).AddMusicData((IMusicData)item);
+                            ((ChannelData)pChannelData).AddMusicData(item);
                             relateChannel = true;
                         }
                     }

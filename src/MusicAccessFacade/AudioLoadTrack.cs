@@ -29,7 +29,7 @@ namespace Lanletec.MusicAccessFacade
 		{
 			if(m_hEvent.ToPointer() != null)
 			{
-				IntPtr h = new IntPtr(Module1.SetEvent(m_hEvent.ToPointer()));
+				Module1.SetEvent(m_hEvent.ToPointer());
 			}
 		}
 
@@ -37,7 +37,7 @@ namespace Lanletec.MusicAccessFacade
 		{
 			if( m_hEvent.ToPointer()!= null )
 			{
-				IntPtr h = new IntPtr(Module1.ResetEvent(m_hEvent.ToPointer()));
+				Module1.ResetEvent(m_hEvent.ToPointer());
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace Lanletec.MusicAccessFacade
 		{
 			if (m_hEvent.ToPointer()!=null)
 			{
-				IntPtr hPointer = new IntPtr(Module1.CloseHandle(m_hEvent.ToPointer()));
+				Module1.CloseHandle(m_hEvent.ToPointer());
 			}
 			m_hEvent = new IntPtr(Module1.CreateEventW(null,1,1,null));
 			return m_hEvent;
@@ -55,10 +55,10 @@ namespace Lanletec.MusicAccessFacade
 		{
 			if (m_hEvent.ToPointer() != null)
 			{
-				IntPtr hPointer = new IntPtr(Module1.CloseHandle(m_hEvent.ToPointer()));
+				Module1.CloseHandle(m_hEvent.ToPointer());
 			}
 			
-			m_hEvent = new IntPtr(0);
+			m_hEvent = IntPtr.Zero;
 		}
 
 		public void ConfigChannelSet(ChannelDataCollection value)
@@ -69,7 +69,7 @@ namespace Lanletec.MusicAccessFacade
 
 		unsafe private void LoadEvent_OnLoadStart(Object Sender,AudioLoadEventArgs Param)
 		{
-			int Index = (int)(Math.Log((double)(Param.ChannelBit),2));
+			int Index = (int)Math.Log(Param.ChannelBit,2);
 			IChannelData pChannelData = m_ChannelSet[Index];
 
 			if(null != pChannelData)
@@ -86,9 +86,8 @@ namespace Lanletec.MusicAccessFacade
 				AudioLoadStartHandler(LoadEvent_OnLoadStart);
 			if(m_hEvent.ToPointer() != null)
 			{
-				IntPtr h = new IntPtr(Module1.CloseHandle(m_hEvent.ToPointer()));
-				IntPtr hPointer = new IntPtr(0);
-				m_hEvent = hPointer;
+				Module1.CloseHandle(m_hEvent.ToPointer());
+				m_hEvent = IntPtr.Zero;
 			}
 		}
 
@@ -96,13 +95,7 @@ namespace Lanletec.MusicAccessFacade
 		{
 			if(disposing)
 			{
-				try
-				{
-				} 
-				finally
-				{
-					((IDisposable)m_LoadEvent).Dispose();
-				}
+				m_LoadEvent.Dispose();
 			}
 			else
 			{

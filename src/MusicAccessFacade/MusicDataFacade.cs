@@ -206,10 +206,8 @@ namespace Lanletec.MusicAccessFacade
 
             if (m_pProxy != null)
             {
-                CVepProxy pProxy;
-                pProxy = m_pProxy;
-                Module1.Destruct(pProxy);
-                Module1.delete(pProxy);
+                Module1.Destruct(m_pProxy);
+                Module1.delete(m_pProxy);
                 m_pProxy = null;
 
                 Module1.CoFreeUnusedLibrariesEx(0, 0);
